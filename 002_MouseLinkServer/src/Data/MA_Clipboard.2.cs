@@ -1,0 +1,7 @@
+namespace MouseLink.Server.Data
+{
+    public class MA_Clipboard
+    {
+        public string? Text { set; get; }
+    }
+}
