@@ -5,7 +5,11 @@ namespace MouseLink.Server.Data
     /// </summary>
     public class MC_JWT
     {
-        public string? key { get; set; }
-        public string? issuer { get; set; }
+        public MC_JWT()
+        {
+        }
+
+        public string issuer { set; get; } = "SimpleMouseMCDeviceIssuer";
+        public string key { set; get; } = "YOUR_JWT_SIGNING_KEY_PLACEHOLDER_0123456789";
     }
 }

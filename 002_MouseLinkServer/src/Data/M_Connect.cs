@@ -1,4 +1,3 @@
-using MouseLink.MVVM.Signalr;
 using System.Net;
 
 namespace MouseLink.Server.Data {
