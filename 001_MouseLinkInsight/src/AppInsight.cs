@@ -108,6 +108,8 @@ namespace MouseLink.Insight
                 Telemetry?.Flush();
                 // Give App Insights time to flush in background thread
                 System.Threading.Thread.Sleep(2000);
+                // The run has ended: a later call finds no client and does nothing.
+                Telemetry = null;
             }
         }
         public static void Error(Exception ex,string msg=null)

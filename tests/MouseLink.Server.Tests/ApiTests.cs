@@ -73,5 +73,7 @@ public class ApiTests(ServerFixture server) {
             Assert.True(result.GetProperty("success").GetBoolean());
             await ServerFixture.Until(() => server.Recorded().Contains(command));
         }
+        // A second shutdown, when the first did not take, still goes through.
+        Assert.True((await client.GetFromJsonAsync<JsonElement>("api/PCControl/Shutdown")).GetProperty("success").GetBoolean());
     }
 }
