@@ -36,7 +36,7 @@ namespace Notification.Wpf {
             var panel = new DockPanel() { Margin = new Thickness(12) };
             if (content.Image != null) {
                 var image = new Image() { Source = content.Image.Source, MaxWidth = 120, MaxHeight = 120, Margin = new Thickness(0, 0, 12, 12) };
-                DockPanel.SetDock(image, content.Image.Position == ImagePosition.Top ? Dock.Top : Dock.Left);
+                DockPanel.SetDock(image, Dock.Left);
                 panel.Children.Add(image);
             }
             if (content.LeftButtonAction != null) {
@@ -74,7 +74,7 @@ namespace Notification.Wpf {
 }
 
 namespace Notification.Wpf.Classes {
-    public enum ImagePosition { Left, Top }
+    public enum ImagePosition { Left }
 
     public class NotificationImage {
         public ImageSource? Source { get; set; }
