@@ -34,17 +34,25 @@ public class DiscoveryTests(ServerFixture server) {
         var firewall = server.Services.GetRequiredService<FirewallViewModel>();
         int Asked() => server.Recorded().Count(line => line.StartsWith("netsh advfirewall firewall show rule name=MouseLink"));
 
-        await ServerFixture.Until(() => Asked() >= 2);
-        Assert.False(firewall.Allow);
-
-        File.WriteAllText(server.Rules, """
+        string Rule(string action) => $"""
             Rule Name:                            MouseLink
             ----------------------------------------------------------------------
             Enabled:                              Yes
             Direction:                            In
-            Action:                               Allow
+            Action:                               {action}
 
-            """);
+            """;
+
+        await ServerFixture.Until(() => Asked() >= 2);
+        Assert.False(firewall.Allow);
+
+        // A rule that blocks the program does not let it in.
+        File.WriteAllText(server.Rules, Rule("Block"));
+        int blocked = Asked();
+        await ServerFixture.Until(() => Asked() >= blocked + 2);
+        Assert.False(firewall.Allow);
+
+        File.WriteAllText(server.Rules, Rule("Allow"));
         await ServerFixture.Until(() => firewall.Allow == true);
         // Once allowed it asks once a minute.
         await Task.Delay(1500);
