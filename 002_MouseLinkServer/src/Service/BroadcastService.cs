@@ -28,8 +28,8 @@ namespace MouseLink.Server.Service {
         private readonly ConnectPageViewModel ConnectPageViewModel;
 
         public BroadcastService(IServiceProvider serviceProvider) {
+            mBoardcast = serviceProvider.GetRequiredService<M_Boardcast>();
             if (Program.WPFServiceProvider != null) {
-                mBoardcast = serviceProvider.GetRequiredService<M_Boardcast>();
                 ConnectPageViewModel = Program.WPFServiceProvider.CreateScope().ServiceProvider.GetRequiredService<ConnectPageViewModel>();
             } else {
                 ConnectPageViewModel = new(null, null);

@@ -23,12 +23,12 @@ namespace MouseLink.Server.Service {
 
         public override Task StartAsync(CancellationToken cancellationToken) {
             // Records the state at start so DoWork can detect the change to allowed.
-            isAllow = firewallViewModel.Allow == true;
+            isAllow = firewallViewModel?.Allow == true;
             RefreshTimer = new Timer(async _ => {
                 if (firewallViewModel != null) {
                     await DoWork();
                 }
-            }, null, TimeSpan.Zero, firewallViewModel.Allow == true ? SlowPeriod : QuickPeriod);
+            }, null, TimeSpan.Zero, firewallViewModel?.Allow == true ? SlowPeriod : QuickPeriod);
             return base.StartAsync(cancellationToken);
         }
 

@@ -34,7 +34,7 @@ namespace MouseLink.Server.Service {
         public override Task StartAsync(CancellationToken cancellationToken) {
             // A period of zero makes the timer fire once. It disposes itself either way.
             RefreshTimer = new Timer(async _ => {
-                if (settingPageViewModel.UpdateCheckWhenOpen && settingPageViewModel.HasUpdate) {
+                if (settingPageViewModel != null && settingPageViewModel.UpdateCheckWhenOpen && settingPageViewModel.HasUpdate) {
                     await DoWork();
                 }
 
