@@ -60,9 +60,10 @@ namespace MouseLink.Server.Service {
                         // Each broadcast address is computed once per address string and reused on
                         // later ticks.
                         if (!SavedBroadcastAddress.ContainsKey(ip.ToString())) {
-                            var subnetMask = IpTools.GetSubnetMask(ip);
-                            // Throws if no mask is found. That ends the tick in the catch below
-                            // and leaves BroadcastAddresses as it was.
+                            // An address whose mask is not found is left out of this tick and
+                            // tried again on the next.
+                            IPAddress subnetMask;
+                            try { subnetMask = IpTools.GetSubnetMask(ip); } catch (ArgumentException) { continue; }
                             broadcastAddress = IpTools.GetBroadcastAddress(ip, subnetMask);
                             SavedBroadcastAddress.Add(ip.ToString(), broadcastAddress);
                         } else {
