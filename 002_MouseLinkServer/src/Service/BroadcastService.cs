@@ -72,8 +72,7 @@ namespace MouseLink.Server.Service {
         /// swallowed, so the timer keeps running.
         /// </summary>
         public async Task DoWork() {
-            Interlocked.Increment(ref execCount);
-            if (execCount == 1) {
+            if (Interlocked.Increment(ref execCount) == 1) {
                 try {
                     await BroadcastMessage($"{BCKEY}:{ConnectPageViewModel.Port}", ConnectPageViewModel.Port);
                 } catch (Exception) { }

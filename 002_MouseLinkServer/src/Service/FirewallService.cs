@@ -37,8 +37,7 @@ namespace MouseLink.Server.Service {
         }
 
         public async Task DoWork() {
-            Interlocked.Increment(ref execCount);
-            if (execCount == 1) {
+            if (Interlocked.Increment(ref execCount) == 1) {
                 try {
                     firewallViewModel.GetIsAllow();
                     // Only the change from not allowed to allowed is acted on. The timer never

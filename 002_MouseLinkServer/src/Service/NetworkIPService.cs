@@ -40,8 +40,7 @@ namespace MouseLink.Server.Service {
         }
 
         public async Task DoWork() {
-            Interlocked.Increment(ref execCount);
-            if (execCount == 1) {
+            if (Interlocked.Increment(ref execCount) == 1) {
                 try {
                     mBoardcast.IPs = IpTools.GetLocalIp();
                     var broadcastAddresses = new List<IPAddress>();
