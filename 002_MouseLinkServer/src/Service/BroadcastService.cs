@@ -63,6 +63,8 @@ namespace MouseLink.Server.Service {
         }
 
         public override Task StopAsync(CancellationToken cancellationToken) {
+            BroadcastTimer.Dispose();
+            mDNSTimer.Dispose();
             mDns.Stop();
             return base.StopAsync(cancellationToken);
         }
@@ -123,6 +125,7 @@ namespace MouseLink.Server.Service {
             public void Stop() {
                 try {
                     serviceDiscovery.Unadvertise();
+                    mDns.Stop();
                 } catch (Exception ex) {
                     AppInsight.Error(ex, "mDNS Stop");
                 }

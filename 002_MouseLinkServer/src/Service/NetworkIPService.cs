@@ -39,6 +39,11 @@ namespace MouseLink.Server.Service {
             return Task.CompletedTask;
         }
 
+        public override Task StopAsync(CancellationToken cancellationToken) {
+            RefreshTimer.Dispose();
+            return base.StopAsync(cancellationToken);
+        }
+
         public async Task DoWork() {
             if (Interlocked.Increment(ref execCount) == 1) {
                 try {
