@@ -11,7 +11,7 @@ namespace MouseLink.Server.Method {
     /// </summary>
     public static class AppCommand {
         private static Form? frm;
-        private static ManualResetEvent mre = new(false);
+        private static AutoResetEvent mre = new(false);
         private const int WM_APPCOMMAND = 0x0319;
 
         [DllImport("user32.dll", EntryPoint = "SendMessage")]
