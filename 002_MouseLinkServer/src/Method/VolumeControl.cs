@@ -13,7 +13,7 @@ namespace MouseLink.Server.Method {
         /// Uses the Multimedia role for change notifications, while the get and set methods use the
         /// Console role.
         /// </summary>
-        public MMDevice? mdRender = enumer.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
+        public MMDevice? mdRender;
         private readonly MMDeviceEnumerator? enumerator;
 
         public VolumeControl(IHubContext<MainHub> hub) {
@@ -21,6 +21,7 @@ namespace MouseLink.Server.Method {
 
             try {
                 enumerator = new MMDeviceEnumerator();
+                mdRender = enumer.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
                 // Every change of volume or mute is broadcast with the values carried by the
                 // notification.
                 mdRender.AudioEndpointVolume.OnVolumeNotification += async (volumeData) =>
@@ -30,7 +31,7 @@ namespace MouseLink.Server.Method {
 
         public void SetMain(double value) {
             if (enumerator != null) {
-                MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
+                using MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
                 // The scalar range is 0.0 to 1.0, e.g. 0.5 is half volume.
                 device.AudioEndpointVolume!.MasterVolumeLevelScalar = Convert.ToSingle(value);
             }
@@ -40,7 +41,7 @@ namespace MouseLink.Server.Method {
         /// </summary>
         public double GetMain() {
             if (enumerator != null) {
-                MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
+                using MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
                 double volume = Convert.ToDouble(device.AudioEndpointVolume!.MasterVolumeLevelScalar);
                 return volume;
             }
@@ -48,7 +49,7 @@ namespace MouseLink.Server.Method {
         }
         public bool GetMute() {
             if (enumerator != null) {
-                MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
+                using MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
                 return device.AudioEndpointVolume.Mute;
             }
             return false;
