@@ -90,7 +90,7 @@ namespace MouseLink.Server.Api
                 using (var stream = new MemoryStream())
                 {
                     await files.First().CopyToAsync(stream);
-                    var image = System.Drawing.Image.FromStream(stream);
+                    using var image = System.Drawing.Image.FromStream(stream);
                     await System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
                     {
                         var imageSource = new System.Windows.Media.Imaging.BitmapImage();
@@ -130,7 +130,7 @@ namespace MouseLink.Server.Api
             }
             catch
             {
-                return this.Ok();
+                return this.BadRequest();
             }        
         }
 
