@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using WindowsApplication = System.Windows.Forms.Application;
-using ThreadApplication = System.Threading.Thread;
 
 namespace MouseLink.Server.Method {
     /// <summary>
@@ -11,7 +10,7 @@ namespace MouseLink.Server.Method {
     /// </summary>
     public static class AppCommand {
         private static Form? frm;
-        private static AutoResetEvent mre = new(false);
+        private static AutoResetEvent formSignal = new(false);
         private const int WM_APPCOMMAND = 0x0319;
 
         [DllImport("user32.dll", EntryPoint = "SendMessage")]
@@ -29,21 +28,21 @@ namespace MouseLink.Server.Method {
             ThreadStart ts = new(() => {
                 frm = new();
                 // Reading Handle creates the window, which BeginInvoke needs before it can post.
-                IntPtr h = frm.Handle;
+                _ = frm.Handle;
 
                 // Runs only once the loop below is pumping messages. Initialize waits on this, so
                 // Send never invokes before the loop is ready.
                 frm.BeginInvoke(new MethodInvoker(() => {
-                    mre.Set();
+                    formSignal.Set();
                 }));
                 WindowsApplication.Run();
             });
 
-            ThreadApplication t = new(ts);
+            Thread t = new(ts);
             t.SetApartmentState(ApartmentState.STA);
             t.IsBackground = true;
             t.Start();
-            mre.WaitOne();
+            formSignal.WaitOne();
         }
 
         public static void Cleanup() {
@@ -53,9 +52,9 @@ namespace MouseLink.Server.Method {
                 frm.BeginInvoke(new MethodInvoker(() => {
                     frm.Close();
                     WindowsApplication.ExitThread();
-                    mre.Set();
+                    formSignal.Set();
                 }));
-                mre.WaitOne();
+                formSignal.WaitOne();
                 frm = null;
             }
         }
