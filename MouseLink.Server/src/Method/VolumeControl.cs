@@ -42,8 +42,7 @@ namespace MouseLink.Server.Method {
         public double GetMain() {
             if (enumerator != null) {
                 using MMDevice device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Console);
-                double volume = Convert.ToDouble(device.AudioEndpointVolume!.MasterVolumeLevelScalar);
-                return volume;
+                return device.AudioEndpointVolume!.MasterVolumeLevelScalar;
             }
             return 0;
         }
