@@ -136,11 +136,11 @@ namespace MouseLink.Server.Api
 
         private Stream StreamFromBitmapSource(BitmapSource writeBmp)
         {
-            System.IO.MemoryStream i = new System.IO.MemoryStream();
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
             BitmapEncoder encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(writeBmp));
-            encoder.Save(i);
-            return i;
+            encoder.Save(stream);
+            return stream;
         }
 
         private void OpenImage(string filePath)
